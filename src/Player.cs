@@ -15,8 +15,8 @@ public class Player : Unit
     public Transform leftArmTarget;
     public Transform rightArmTarget;
 
-    public FastIKFabric leftArmFastIKFabric;
-    public FastIKFabric rightArmFastIKFabric;
+    public iksolveranim leftArmFastIKFabric;
+    public iksolveranim rightArmFastIKFabric;
 
     public bool hasCrowbar;
     public bool hasAxe;
