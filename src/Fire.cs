@@ -97,6 +97,7 @@ public AudioSource NpcScream;
             }
         }
         fireintensity.UpdateIntensity(currentFuel);
+        UI.Instance.UpdateFuelText(currentFuel);
     }
 
     /// <summary>

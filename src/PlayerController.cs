@@ -112,9 +112,7 @@ public class PlayerController : MonoBehaviour
 
     void FixedUpdate()
     {
-        // The force includes body.position, so it changes with where the body is, not only with
-        // input.
-        body.AddForce(body.position + inputs * player.Speed * Time.fixedDeltaTime);
+        body.AddForce(inputs * player.Speed * Time.fixedDeltaTime);
 
         RotateTowardsMouse();
     }
