@@ -196,13 +196,14 @@ namespace UnityEngine
             float dt = Time.fixedDeltaTime;
             var all = Colliders(~0);
             var bodies = all.ToDictionary(c => c, c => c.body);
-            var moving = Host.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Rigidbody>()).Where(r => !r.isKinematic).ToList();
+            var active = Host.Objects;
+            var moving = active.SelectMany(g => g.GetComponents<Rigidbody>()).Where(r => !r.isKinematic).ToList();
             foreach (var r in moving)
             {
                 r.velocity = (r.velocity + gravity * dt) * Mathf.Clamp01(1 - r.drag * dt);
                 r.position += r.velocity * dt;
             }
-            foreach (var joint in Host.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<CharacterJoint>()).Where(j => j.connectedBody))
+            foreach (var joint in active.SelectMany(g => g.GetComponents<CharacterJoint>()).Where(j => j.connectedBody))
             {
                 joint.Hold();
             }
