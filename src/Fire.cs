@@ -133,14 +133,14 @@ public AudioSource NpcScream;
             burnable.transform.position = Vector3.Lerp(burnable.transform.position, transform.position, Time.deltaTime * 2);
 
             burnable.transform.localScale = Vector3.Lerp(burnable.transform.localScale, new Vector3(0.2f, 0.2f, 0.2f), Time.deltaTime * 0.5f);
-            if (burnable.transform.localScale.z < 0.3f)
+            if (toDestroy == null && burnable.transform.localScale.z < 0.3f)
             {
                 toDestroy = burnable;
                 AddFuel(burnable.fuel);
             }
         }
-        // At most one piece is removed per frame, since a list cannot be changed while it is being
-        // looped over; other finished pieces leave on later frames.
+        // At most one piece is removed per frame, and only it adds its fuel, since a list cannot be
+        // changed while it is being looped over; other finished pieces leave on later frames.
         if (toDestroy != null)
         {
             burnableToMove.Remove(toDestroy);

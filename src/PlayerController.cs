@@ -27,7 +27,7 @@ public class PlayerController : MonoBehaviour
         inputs.z = Input.GetAxis("Vertical");
 
 
-        if (Input.GetButton("Jump") && isGrounded)
+        if (Input.GetButtonDown("Jump") && isGrounded)
         {
             // A velocity change of sqrt(2gh) reaches JumpHeight h; with g 9.81 and h 1, about
             // 4.43.
@@ -70,7 +70,8 @@ public class PlayerController : MonoBehaviour
 
     void Pickup()
     {
-        // Jump also picks up, so holding the button jumps and grabs; releasing it always drops.
+        // Jump also picks up, so pressing the button jumps and holding it grabs; releasing it always
+        // drops.
         if (Input.GetButton("Jump"))
         {
             if (player.draggingBurnable != null)

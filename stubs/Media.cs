@@ -25,6 +25,7 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; internal set; }
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float value) ? value : 0;
         public static bool GetButton(string buttonName) => held.Contains(buttonName);
+        public static bool GetButtonDown(string buttonName) => pressed.Contains(buttonName);
         public static bool GetKey(KeyCode key) => held.Contains(key.ToString());
         public static bool GetKeyDown(KeyCode key) => pressed.Contains(key.ToString());
     }

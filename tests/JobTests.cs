@@ -46,6 +46,7 @@ public class JobTests
         Assert.True(rest.z > -5);
         Play("5 Jump");
         Assert.True(P.transform.position.y > 1.2f);
+        Assert.InRange(P.GetComponent<Rigidbody>().velocity.y, 0, Mathf.Sqrt(2 * 9.81f * P.JumpHeight));
         Play("60 mouse=1920,540");
         Assert.True(P.transform.forward.x > 0.9f);
     }
@@ -130,6 +131,12 @@ public class JobTests
         Play("300");
         Assert.False(wood);
         Assert.Equal(70, fire.currentFuel + fire.score, 2);
+        foreach (var piece in Host.Objects.Where(g => g.name == "Wood").Take(2))
+        {
+            piece.transform.position = new Vector3(0, 0.5f, 0);
+        }
+        Play("300");
+        Assert.Equal(90, fire.currentFuel + fire.score, 2);
     }
 
     [Fact]
