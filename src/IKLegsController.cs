@@ -128,7 +128,10 @@ public class IKLegsController : MonoBehaviour
 
     void OnDrawGizmos()
     {
-        // Uses rb, which is set in Start, so in edit mode before play it is null.
+        // Uses rb, which is set in Start, so in edit mode before play there is nothing to draw.
+        if (rb == null)
+            return;
+
         Vector3 rbPos = GetVector3WithoutY(rb.transform.position);
         Vector3 currentLegPos = GetVector3WithoutY(currentLegTarget.position);
         Vector3 dir = (currentLegPos - rbPos).normalized;

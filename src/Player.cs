@@ -53,9 +53,9 @@ public class Player : Unit
             // default 30 to 60 seconds.
             yield return new WaitForSeconds(Random.Range(commentsDelay, commentsDelay + commentsDelayRandomRange));
 
-            // Shuffles by sorting with random comparisons and takes the first item; the list must
-            // not be empty.
-            randomComments.Sort((x, y) => Random.Range(0, 10).CompareTo(Random.Range(0, 10)));
+            // Swaps a random item to the front and takes it; the list must not be empty.
+            int pick = Random.Range(0, randomComments.Count);
+            (randomComments[0], randomComments[pick]) = (randomComments[pick], randomComments[0]);
             Comment(randomComments[0]);
             commentRunning = true;
 
@@ -208,7 +208,7 @@ public class Player : Unit
         animator.SetTrigger("UseRocketLauncher");
         StartCoroutine(rocketFireDelay());
         // The flag is cleared at once so holding the button fires only one rocket; the launcher is
-        // hidden a second later.
+        // hidden a second later, unless another has been picked up by then.
         hasRocketLauncher = false;
 
 
@@ -219,7 +219,8 @@ public class Player : Unit
     IEnumerator rocketLauncherRemove()
     {
         yield return new WaitForSeconds(1f);
-        rocketLauncher.SetActive(false); 
+        if (!hasRocketLauncher)
+            rocketLauncher.SetActive(false); 
     }
 
 

@@ -10,10 +10,11 @@ public class RayCastGrounder : MonoBehaviour
     void Update()
     {
         // Casts straight down with no length limit or layer mask, so the first collider below sets
-        // groundPos.
-        Physics.Raycast(transform.position, Vector3.down, out RaycastHit hit, Mathf.Infinity);
-        
-        groundPos = hit.point;
+        // groundPos; with none below it keeps the last one.
+        if (Physics.Raycast(transform.position, Vector3.down, out RaycastHit hit, Mathf.Infinity))
+        {
+            groundPos = hit.point;
+        }
     }
 
     void OnDrawGizmos()
