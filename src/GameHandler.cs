@@ -15,14 +15,14 @@ public class GameHandler : MonoBehaviour
 
     void Start()
     {
-        StartCoroutine(YAAAAAY());
+        StartCoroutine(LoadMainAfterIntro());
     }
 
 
     /// <summary>
     /// After 14 seconds the Main scene is loaded on top of this one and tempc is removed.
     /// </summary>
-    IEnumerator YAAAAAY()
+    IEnumerator LoadMainAfterIntro()
     {
         yield return new WaitForSeconds(14);
 
