@@ -39,7 +39,7 @@ public class RotateTowards : MonoBehaviour
 
     void RotateTowardsClosestBurnable()
     {
-        if (!unit.GetClosetBurnable(out Burnable closestBurnable))
+        if (!unit.GetClosestBurnable(out Burnable closestBurnable))
         {
             return;
         }

@@ -24,7 +24,7 @@ public class Unit : MonoBehaviour
     /// <summary>
     /// Return false if null
     /// </summary>
-    public bool GetClosetBurnable(out Burnable closest)
+    public bool GetClosestBurnable(out Burnable closest)
     {
         closest = closestBurnable;
 
@@ -40,7 +40,7 @@ public class Unit : MonoBehaviour
     {
         burnable = null;
 
-        if (!GetClosetBurnable(out burnable))
+        if (!GetClosestBurnable(out burnable))
         {
             return false;
         }

@@ -284,7 +284,7 @@ public class JobTests
         P.PickupBurnable();
         P.GetComponent<Rigidbody>().position = new Vector3(10, 1, -15);
         Play("1");
-        Assert.False(P.GetClosetBurnable(out _));
+        Assert.False(P.GetClosestBurnable(out _));
         P.PickupBurnable();
         Assert.Null(P.draggingBurnable);
     }
