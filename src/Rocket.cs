@@ -47,13 +47,13 @@ public class Rocket : MonoBehaviour
     /// <summary>
     /// Assumes a Rigidbody exists; the push is horizontal and points away from the blast.
     /// </summary>
-    void AddForce(Transform pos)
+    void AddForce(Transform target)
     {
-        pos.GetComponent<Rigidbody>().isKinematic = false;
+        target.GetComponent<Rigidbody>().isKinematic = false;
 
-        Vector3 dir = pos.position - transform.position;
+        Vector3 dir = target.position - transform.position;
         dir = new Vector3(dir.x, 0, dir.z).normalized;
 
-        pos.GetComponent<Rigidbody>().AddForce(dir * force);
+        target.GetComponent<Rigidbody>().AddForce(dir * force);
     }
 }

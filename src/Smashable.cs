@@ -76,16 +76,16 @@ public class Smashable : MonoBehaviour
     /// <summary>
     /// True only on the Smashable layer with a Smashable component.
     /// </summary>
-    public static bool GetSmashable(GameObject go, out Smashable burnable)
+    public static bool GetSmashable(GameObject go, out Smashable smashable)
     {
-        burnable = null;
+        smashable = null;
         if (go.gameObject.layer != LayerMask.NameToLayer("Smashable"))
         {
             return false;
         }
 
-        burnable = go.GetComponent<Smashable>();
-        if (burnable != null)
+        smashable = go.GetComponent<Smashable>();
+        if (smashable != null)
         {
             return true;
         }
