@@ -31,12 +31,11 @@ public class BurnableHandler : MonoBehaviour
             return false;
         }
 
-        if (!Burnable.GetBurnable(transform.gameObject, out Burnable tempBurnable))
+        if (!Burnable.GetBurnable(transform.gameObject, out burnable))
         {
             return false;
         }
 
-        burnable = tempBurnable;
         return true;
     }
 

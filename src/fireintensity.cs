@@ -23,7 +23,6 @@ public class fireintensity : MonoBehaviour
         // Intensity runs 0 to 100; 50 gives half width and the colour midway.
         float i = Mathf.Clamp(intensity / 100, 0, 1);
 
-        RectTransform rect = GetComponent<RectTransform>();
         rect.sizeDelta = new Vector2(width * i, rect.sizeDelta.y);
         // color2 shows at zero intensity and color1 at 100.
         ui.color = Color.Lerp(color2, color1, i);
