@@ -6,10 +6,10 @@ using UnityEngine;
 /// </summary>
 public class iksolveranim : MonoBehaviour
 {
-    public UnityEngine.GameObject[] joints;
-    public UnityEngine.Quaternion[] rot;
-    public UnityEngine.GameObject targ;
-    UnityEngine.Vector3 tpos;
+    public GameObject[] joints;
+    public Quaternion[] rot;
+    public GameObject targ;
+    Vector3 tpos;
     public bool done;
     [SerializeField] private int Mtries = 10;
     [SerializeField] private float epsilon = 0.1f;
@@ -18,10 +18,10 @@ public class iksolveranim : MonoBehaviour
     void Start()
     {
         // Rebuilt from the scene pose, so rot set in the Inspector is replaced.
-        rot = new UnityEngine.Quaternion[joints.Length];
+        rot = new Quaternion[joints.Length];
         for (int i = 0; i < joints.Length; i++)
         {
-            rot[i] = joints[i].GetComponent<UnityEngine.Transform>().rotation;
+            rot[i] = joints[i].GetComponent<Transform>().rotation;
         }
         tpos = targ.transform.position;
     }
@@ -29,7 +29,7 @@ public class iksolveranim : MonoBehaviour
     void LateUpdate()
     {
         for (int i = 0; i < joints.Length; i++)
-            joints[i].GetComponent<UnityEngine.Transform>().rotation = rot[i]; // initial orientation of joints for the inverse kinematic solver to not be reliant on previous joint positions
+            joints[i].GetComponent<Transform>().rotation = rot[i]; // initial orientation of joints for the inverse kinematic solver to not be reliant on previous joint positions
 
         // Runs exactly Mtries passes each frame.
         for (int attempt = 0; attempt < Mtries; attempt++)
@@ -38,9 +38,9 @@ public class iksolveranim : MonoBehaviour
             // moved.
             for (int i = joints.Length - 2; i >= 0; i--)
             {
-                UnityEngine.Vector3 currentVec = joints[joints.Length - 1].transform.position - joints[i].transform.position;
-                UnityEngine.Vector3 targetVec = targ.transform.position - joints[i].transform.position;
-                UnityEngine.Quaternion newRot = UnityEngine.Quaternion.FromToRotation(currentVec, targetVec);
+                Vector3 currentVec = joints[joints.Length - 1].transform.position - joints[i].transform.position;
+                Vector3 targetVec = targ.transform.position - joints[i].transform.position;
+                Quaternion newRot = Quaternion.FromToRotation(currentVec, targetVec);
                 // Applied in world space, so joints closer to the root carry every joint below
                 // them.
                 joints[i].transform.rotation = newRot * joints[i].transform.rotation;

@@ -12,8 +12,8 @@ public class jointrotate : MonoBehaviour
     void Update()
     {
         if (intime > time)
-            gameObject.transform.rotation = UnityEngine.Quaternion.Euler(new UnityEngine.Vector3(0,0,time));
-        time += UnityEngine.Time.deltaTime;
+            gameObject.transform.rotation = Quaternion.Euler(new Vector3(0,0,time));
+        time += Time.deltaTime;
         intime = (int)time + 1;
     }
 }
