@@ -21,7 +21,7 @@ public class iksolveranim : MonoBehaviour
         rot = new Quaternion[joints.Length];
         for (int i = 0; i < joints.Length; i++)
         {
-            rot[i] = joints[i].GetComponent<Transform>().rotation;
+            rot[i] = joints[i].transform.rotation;
         }
         tpos = targ.transform.position;
     }
@@ -29,7 +29,7 @@ public class iksolveranim : MonoBehaviour
     void LateUpdate()
     {
         for (int i = 0; i < joints.Length; i++)
-            joints[i].GetComponent<Transform>().rotation = rot[i]; // initial orientation of joints for the inverse kinematic solver to not be reliant on previous joint positions
+            joints[i].transform.rotation = rot[i]; // initial orientation of joints for the inverse kinematic solver to not be reliant on previous joint positions
 
         // Runs exactly Mtries passes each frame.
         for (int attempt = 0; attempt < Mtries; attempt++)
